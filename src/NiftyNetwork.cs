@@ -759,7 +759,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
 
     public void Awake()
     {
-        if (PlayerPrefs.GetString(DEFINE_CREATOR_ID, string.Empty) == string.Empty)
+        if (PlayerPrefs.GetString(DEFINE_TAKEOVER_ID, string.Empty) == string.Empty)
         {
             takeoverId = GenerateId(10);
             PlayerPrefs.SetString(DEFINE_TAKEOVER_ID, takeoverId);
