@@ -3133,7 +3133,6 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void ChangeId(string _id)
     {
         userId = _id;
-        takeoverId = GenerateId(10);
         PlayerPrefs.SetString(DEFINE_USER_ID, userId);
         PlayerPrefs.SetString(DEFINE_TAKEOVER_ID, takeoverId);
         PlayerPrefs.SetInt(DEFINE_SIGN_UP, 1);

@@ -131,6 +131,11 @@ public class OnlineTests : GameTest
         Assert.Equal(RESULT.SUCCESS, Call(other.CallLogin).result);
         Assert.Equal("Alicia", other.myData.userName);
         Assert.Equal(editable, other.myData.editableTime);
+
+        string otherTakeOverId = PlayerPrefs.GetString(DEFINE_TAKEOVER_ID);
+        NiftyNetwork third = Device("third");
+        Assert.Equal(RESULT.SUCCESS, Call(callback => third.CallTakeOver(otherTakeOverId, callback)).result);
+        Assert.Equal(new object[] { aliceId, "Alicia" }, new object[] { third.myData.userId, third.myData.userName });
     }
 
     [Fact]
@@ -334,7 +339,7 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void Calls_ShowTheAccessDialogUntilTheirCallback_AndDataResetAndChangeIdRenewTheDevice()
+    public void Calls_ShowTheAccessDialogUntilTheirCallback_DataResetRenewsTheDevice_AndChangeIdKeepsTheTakeOverId()
     {
         TitleScene scene = Start();
         NiftyNetwork network = scene.network;
@@ -361,6 +366,6 @@ public class OnlineTests : GameTest
         string takeOverId = PlayerPrefs.GetString(DEFINE_TAKEOVER_ID);
         network.ChangeId("someone");
         Assert.Equal("someone", Device("device").GetUserId());
-        Assert.NotEqual(takeOverId, PlayerPrefs.GetString(DEFINE_TAKEOVER_ID));
+        Assert.Equal(takeOverId, PlayerPrefs.GetString(DEFINE_TAKEOVER_ID));
     }
 }
