@@ -135,7 +135,7 @@ public class OnlineTests : GameTest
         string otherTakeOverId = PlayerPrefs.GetString(DEFINE_TAKEOVER_ID);
         NiftyNetwork third = Device("third");
         Assert.Equal(RESULT.SUCCESS, Call(callback => third.CallTakeOver(otherTakeOverId, callback)).result);
-        Assert.Equal(new object[] { aliceId, "Alicia" }, new object[] { third.myData.userId, third.myData.userName });
+        Assert.Equal(new object[] { aliceId, "Alicia", 3, 12, 3, 2 }, new object[] { third.myData.userId, third.myData.userName, third.myData.kindPen, third.myData.address, third.myData.subject, third.myData.club });
     }
 
     [Fact]
