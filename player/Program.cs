@@ -10,6 +10,8 @@ using UnityEngine;
 public static class Program
 {
     private const int CALL_FRAME_LIMIT = 60 * 120;
+    private static bool callDone;
+    private static NiftyNetwork.ReturnData callResult;
 
     public static void Main()
     {
@@ -189,6 +191,9 @@ public static class Program
                     Console.WriteLine((i + 1) + ". " + Fields(ranks[i]));
                 }
                 break;
+            case "retry":
+                Call(callback => network.Retry());
+                break;
             case "reset":
                 network.DataReset();
                 Console.WriteLine("userId: " + network.GetUserId());
@@ -213,22 +218,23 @@ public static class Program
         }
     }
 
-    // Runs frames until the call's callback comes, and prints its result.
+    // Runs frames until the call's callback comes, and prints its result. A retry answers through
+    // the callback of the call it repeats, so the callbacks keep the result here.
     private static NiftyNetwork.ReturnData Call(Action<NiftyNetwork.CallBackData> call)
     {
-        bool done = false;
-        NiftyNetwork.ReturnData result = new NiftyNetwork.ReturnData();
+        callDone = false;
+        callResult = new NiftyNetwork.ReturnData();
         call(value =>
         {
-            result = value;
-            done = true;
+            callResult = value;
+            callDone = true;
         });
-        for (int i = 0; i < CALL_FRAME_LIMIT && !done; i++)
+        for (int i = 0; i < CALL_FRAME_LIMIT && !callDone; i++)
         {
             Engine.RunFrame();
         }
-        Console.WriteLine("result: " + (done ? result.result.ToString() : "no callback"));
-        return result;
+        Console.WriteLine("result: " + (callDone ? callResult.result.ToString() : "no callback"));
+        return callResult;
     }
 
     private static string Ranking(NiftyNetwork.ProfileData[] ranking, string[,] names)

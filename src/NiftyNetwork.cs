@@ -11,7 +11,7 @@ using NCMBException = NCMB.NCMBException;
 
 public class NiftyNetwork : SingletonCustom<NiftyNetwork>
 {
-    private int NETWORK_VERSION;
+    private int NETWORK_VERSION = 1;
     [SerializeField]
     private bool debugError = false;
     [SerializeField]
@@ -975,6 +975,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
 
     public void AccessInit(CallBackData _callback)
     {
+        AccessQueue = new Queue<ACCESS_KIND>();
         callbackData = _callback;
         accessFlg = true;
         accessWaitTime = 0.0f;
@@ -1029,7 +1030,6 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
 
         if (_result == RESULT.FALSE)
         {
-            AccessQueue = new Queue<ACCESS_KIND>();
             CallbackData();
         }
 
@@ -1375,7 +1375,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
             else
             {
                 objectList[0][FIELD_BATTLE_CHALLENGED] = 0;
-                objectList[0][FIELD_LOGIN_TIME] = serverTime;
+                objectList[0][FIELD_LOGIN_TIME] = serverTime.AddHours(-9.0);
                 objectList[0].SaveAsync((NCMBException e2) =>
                 {
                     if (e2 != null)
@@ -1412,7 +1412,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
             else
             {
                 objectList[0][FIELD_BATTLE_CHALLENGED] = 0;
-                objectList[0][FIELD_LOGIN_TIME] = serverTime;
+                objectList[0][FIELD_LOGIN_TIME] = serverTime.AddHours(-9.0);
                 objectList[0][FIELD_TAKEOVER_ID] = takeoverId;
                 objectList[0].SaveAsync((NCMBException e2) =>
                 {
@@ -1897,15 +1897,10 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
                     return;
                 }
 
-                if (rivalList_0.Count == 0)
-                {
-                    AccessEnd(RESULT.FALSE);
-                }
-                else
                 {
                     if (rivalList_0.Count == 0)
                     {
-                        rivalDataList[0] = DummyData(searchList[0]);
+                        rivalDataList[0] = DummyData(CheckAreaAddress(areaList[0])[0]);
                     }
                     else
                     {
@@ -1936,15 +1931,10 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
                             return;
                         }
 
-                        if (rivalList_1.Count == 0)
-                        {
-                            AccessEnd(RESULT.FALSE);
-                        }
-                        else
                         {
                             if (rivalList_1.Count == 0)
                             {
-                                rivalDataList[1] = DummyData(searchList[1]);
+                                rivalDataList[1] = DummyData(CheckAreaAddress(areaList[1])[0]);
                             }
                             else
                             {
@@ -1975,15 +1965,10 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
                                     return;
                                 }
 
-                                if (rivalList_2.Count == 0)
-                                {
-                                    AccessEnd(RESULT.FALSE);
-                                }
-                                else
                                 {
                                     if (rivalList_2.Count == 0)
                                     {
-                                        rivalDataList[2] = DummyData(searchList[2]);
+                                        rivalDataList[2] = DummyData(CheckAreaAddress(areaList[2])[0]);
                                     }
                                     else
                                     {
@@ -2014,15 +1999,10 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
                                             return;
                                         }
 
-                                        if (rivalList_3.Count == 0)
-                                        {
-                                            AccessEnd(RESULT.FALSE);
-                                        }
-                                        else
                                         {
                                             if (rivalList_3.Count == 0)
                                             {
-                                                rivalDataList[3] = DummyData(searchList[3]);
+                                                rivalDataList[3] = DummyData(CheckAreaAddress(areaList[3])[0]);
                                             }
                                             else
                                             {
@@ -2053,15 +2033,10 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
                                                     return;
                                                 }
 
-                                                if (rivalList_4.Count == 0)
-                                                {
-                                                    AccessEnd(RESULT.FALSE);
-                                                }
-                                                else
                                                 {
                                                     if (rivalList_4.Count == 0)
                                                     {
-                                                        rivalDataList[4] = DummyData(searchList[4]);
+                                                        rivalDataList[4] = DummyData(CheckAreaAddress(areaList[4])[0]);
                                                     }
                                                     else
                                                     {
@@ -2092,15 +2067,10 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
                                                             return;
                                                         }
 
-                                                        if (rivalList_5.Count == 0)
-                                                        {
-                                                            AccessEnd(RESULT.FALSE);
-                                                        }
-                                                        else
                                                         {
                                                             if (rivalList_5.Count == 0)
                                                             {
-                                                                rivalDataList[5] = DummyData(searchList[5]);
+                                                                rivalDataList[5] = DummyData(CheckAreaAddress(areaList[5])[0]);
                                                             }
                                                             else
                                                             {
@@ -2134,15 +2104,10 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
                                                                     return;
                                                                 }
 
-                                                                if (rivalList_6.Count == 0)
-                                                                {
-                                                                    AccessEnd(RESULT.FALSE);
-                                                                }
-                                                                else
                                                                 {
                                                                     if (rivalList_6.Count == 0)
                                                                     {
-                                                                        rivalDataList[6] = DummyData(searchList[6]);
+                                                                        rivalDataList[6] = DummyData(CheckAreaAddress(areaList[6])[0]);
                                                                     }
                                                                     else
                                                                     {
@@ -2535,7 +2500,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         var battleWinPercentage = new NCMBGeoPoint(0.0, 0.0);
         float battleWins = myData.battleWin;
         float battleLoses = myData.battleLose;
-        battleWinPercentage.Latitude = battleWins / (battleWins + battleLoses);
+        battleWinPercentage.Latitude = battleWins + battleLoses > 0 ? battleWins / (battleWins + battleLoses) : 0.0;
         myObject[FIELD_WIN_PERCENTAGE] = battleWinPercentage;
         myData.battleWinPercentage.Latitude = battleWinPercentage.Latitude;
 
@@ -2577,7 +2542,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         var battleWinPercentage = new NCMBGeoPoint(0.0, 0.0);
         float battleWins = rivalData.battleWin;
         float battleLoses = rivalData.battleLose;
-        battleWinPercentage.Latitude = battleWins / (battleWins + battleLoses);
+        battleWinPercentage.Latitude = battleWins + battleLoses > 0 ? battleWins / (battleWins + battleLoses) : 0.0;
         rivalObject[FIELD_WIN_PERCENTAGE] = battleWinPercentage;
         rivalData.battleWinPercentage.Latitude = battleWinPercentage.Latitude;
 

@@ -297,7 +297,7 @@ public class Scene_Title : MonoBehaviour
         if (ballMoveDelayTime <= 0)
         {
             ballMoveTime += Time.deltaTime;
-            if (ballMoveTime < BALL_MOVE_TIME && ballMoveTime > BALL_MOVE_TIME) ballMoveTime = BALL_MOVE_TIME; ;
+            if (ballMoveTime > BALL_MOVE_TIME) ballMoveTime = BALL_MOVE_TIME; ;
         }
 
         textHavePoint.text = GameSaveData.GetHavePoint().ToString() + "P";

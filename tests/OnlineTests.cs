@@ -57,7 +57,7 @@ public class OnlineTests : GameTest
 
     // Job 1: the server's time and state.
     [Fact]
-    public void CallTime_StartsTheClockFromTheServer_OrFailsWithNoNetwork()
+    public void CallTime_StartsTheClockFromTheServer_OrFailsWithNoNetwork_TillARetry()
     {
         NiftyNetwork network = Device("device");
         ReturnData time = Call(network.CallTime);
@@ -66,14 +66,21 @@ public class OnlineTests : GameTest
         Assert.InRange((network.GetClock() - DateTime.UtcNow.AddHours(9)).TotalSeconds, -1, 30);
 
         Application.internetReachability = NetworkReachability.NotReachable;
-        Assert.Equal(RESULT.FALSE, Call(network.CallTime).result);
+        List<RESULT> results = new List<RESULT>();
+        network.CallTime(value => results.Add(value.result));
+        Engine.Run(5);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        network.Retry();
+        Engine.Run(5);
+        Assert.Equal(new[] { RESULT.FALSE, RESULT.SUCCESS }, results);
     }
 
     [Theory]
-    [InlineData("android_version", 1, RESULT.OLD_VERSION, SERVER_STATUS.OLD)]
+    [InlineData("android_version", 1, RESULT.SUCCESS, SERVER_STATUS.NORMAL)]
+    [InlineData("android_version", 2, RESULT.OLD_VERSION, SERVER_STATUS.OLD)]
     [InlineData("android_status", 1, RESULT.SERVER_INFO, SERVER_STATUS.INFO)]
     [InlineData("android_status", 2, RESULT.SERVER_STOP, SERVER_STATUS.STOP)]
-    public void CallTime_TellsOfANewVersion_AnAnnouncement_OrAStop(string field, int value, RESULT result, SERVER_STATUS status)
+    public void CallTime_PassesThisVersion_AndTellsOfANewerOne_AnAnnouncement_OrAStop(string field, int value, RESULT result, SERVER_STATUS status)
     {
         NiftyNetwork network = Device("device");
         Call(network.CallTime);
@@ -111,6 +118,7 @@ public class OnlineTests : GameTest
 
         alice = Device("alice");
         Assert.Equal(RESULT.SUCCESS, Call(alice.CallLogin).result);
+        Assert.InRange((alice.myData.loginTime - DateTime.UtcNow).TotalMinutes, -1, 1);
         Assert.Equal(new object[] { "Alice", 3, 12, 3, 2 }, new object[] { alice.myData.userName, alice.myData.kindPen, alice.myData.address, alice.myData.subject, alice.myData.club });
         DateTime editable = alice.myData.editableTime;
         alice.myData.userName = "Alicia";
@@ -126,6 +134,7 @@ public class OnlineTests : GameTest
         Assert.Equal(RESULT.NOT_FOUND, Call(callback => other.CallTakeOver("nosuchid", callback)).result);
         Assert.Equal(RESULT.SUCCESS, Call(callback => other.CallTakeOver(takeOverId, callback)).result);
         Assert.Equal(aliceId, other.GetUserId());
+        Assert.InRange((other.myData.loginTime - DateTime.UtcNow).TotalMinutes, -1, 1);
 
         other = Device("other");
         Assert.Equal(RESULT.SUCCESS, Call(other.CallLogin).result);
@@ -162,7 +171,7 @@ public class OnlineTests : GameTest
         Assert.Equal(RESULT.SUCCESS, Call(bob.CallFindRival).result);
         Assert.Equal(aliceId, bob.rivalData.userId);
 
-        foreach (BATTLE_RESULT battle in new[] { BATTLE_RESULT.WIN, BATTLE_RESULT.LOSE, BATTLE_RESULT.WIN, BATTLE_RESULT.DRAW })
+        foreach (BATTLE_RESULT battle in new[] { BATTLE_RESULT.DRAW, BATTLE_RESULT.WIN, BATTLE_RESULT.LOSE, BATTLE_RESULT.WIN, BATTLE_RESULT.DRAW })
         {
             Assert.Equal(RESULT.SUCCESS, Call(callback => bob.CallBattleResult(battle, callback)).result);
         }
@@ -288,7 +297,7 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void NationalDraw_TakesAUserFromEachOtherArea_AndFailsWhileAnAreaHasNone()
+    public void NationalDraw_TakesAUserFromEachOtherArea_OrADummyWhereAnAreaHasNone()
     {
         int[] others = { 0, 14, 22, 26, 33, 36 };
         foreach (int address in others)
@@ -298,7 +307,9 @@ public class OnlineTests : GameTest
         SignUp("me", "Me", 12);
         NiftyNetwork me = NiftyNetwork.Instance;
         SetTournament(me, GameSaveData.TournamentType.NATIONAL_COMPE);
-        Assert.Equal(RESULT.FALSE, Call(callback => me.CallFindRivalCompetition(COMPETITION.NATIONAL, callback)).result);
+        Assert.Equal(RESULT.SUCCESS, Call(callback => me.CallFindRivalCompetition(COMPETITION.NATIONAL, callback)).result);
+        Assert.Null(me.rivalDataList[6].userId);
+        Assert.Contains(me.rivalDataList[6].address, Areas[7]);
 
         SignUp("user42", "User42", 42);
         me = Device("me");
