@@ -55,7 +55,7 @@ public class OnlineTests : GameTest
         PlayerPrefs.Save();
     }
 
-    // Job 1: the server's time and state.
+    // The server's time and state.
     [Fact]
     public void CallTime_StartsTheClockFromTheServer_OrFailsWithNoNetwork_TillARetry()
     {
@@ -105,7 +105,7 @@ public class OnlineTests : GameTest
         Assert.Equal(RESULT.FALSE, Call(callback => network.CallSignUp("Alice", 1, 2, 0, 14, 0, 0, 12, 1, 1, 0, 0, 0, callback)).result);
     }
 
-    // Job 2: sign up, log in, take over, update.
+    // Sign up, log in, take over, update.
     [Fact]
     public void Accounts_SignUp_LogIn_TakeOverToAnotherDevice_AndUpdate()
     {
@@ -161,7 +161,7 @@ public class OnlineTests : GameTest
         Assert.Equal(aliceId, other.myData.userId);
     }
 
-    // Job 3: a rival, battles, and the rankings.
+    // A rival, battles, and the rankings.
     [Fact]
     public void Battles_CountForBothUsers_AndFillTheDailyAndProfileRankings()
     {
@@ -256,7 +256,7 @@ public class OnlineTests : GameTest
         Assert.Empty(PlayerPrefsUtility.LoadList<string>(DEFINE_BATTLE_ID_LIST));
     }
 
-    // Job 4: the tournament draws.
+    // The tournament draws.
     [Fact]
     public void PrefecturalDraw_TakesUsersOfThePrefecture_AndDummiesFillTheRest()
     {
@@ -330,7 +330,7 @@ public class OnlineTests : GameTest
         Assert.Equal(GameSaveData.TournamentType.PREFECTURAL_COMPE, GameSaveData.CheckNeedTournamentOpponent(morning.AddDays(1)));
     }
 
-    // Job 5: the stamina clock, the device's identity and the access dialog.
+    // The stamina clock, the device's identity and the access dialog.
     [Fact]
     public void StaminaClock_HealsOneEveryTenMinutesOfTheServerClock()
     {

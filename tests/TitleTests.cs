@@ -17,7 +17,7 @@ public class TitleTests : GameTest
         return UnityEngine.Object.FindObjectOfType<RoginBonus>() != null;
     }
 
-    // Job 1: the first start.
+    // The first start.
     [Fact]
     public void FirstStart_SetsTheTutorialFlags_GivesTheGiftOnce_AndTheDaysLoginBonus()
     {
@@ -42,7 +42,7 @@ public class TitleTests : GameTest
         Assert.False(LoginBonusOpen());
     }
 
-    // Job 2: each time the title shows.
+    // Each time the title shows.
     [Fact]
     public void EachShow_PlaysTheBgm_ShowsAdsIconsAndTexts_ClearsTheFlags_AndAnimatesIn()
     {
@@ -75,7 +75,7 @@ public class TitleTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("DEFINE_OPEN_RANKING", 1));
     }
 
-    // Job 3: each button that leaves the title, with the mode it sets.
+    // Each button that leaves the title, with the mode it sets.
     [Fact]
     public void SceneButtons_GoToTheirScenes_WithTheirModes()
     {
@@ -104,7 +104,7 @@ public class TitleTests : GameTest
         Assert.Equal(new[] { 2, 1, 1 }, new[] { "PREF_MEMBER_NUM", "PREF_PLAYER_NUM", "PREF_CPU_NUM" }.Select(key => PlayerPrefs.GetInt(key, 0)));
     }
 
-    // Job 3: Single with a suspended match, and the dialog buttons and back key.
+    // Single with a suspended match, and the dialog buttons and back key.
     [Fact]
     public void SingleWithSuspendData_ResumesOrDeletesItAfterConfirming()
     {
@@ -129,7 +129,7 @@ public class TitleTests : GameTest
         Assert.Equal(string.Empty, GameSaveData.GetSuspendData());
     }
 
-    // Job 3: the buttons that open links.
+    // The buttons that open links.
     [Fact]
     public void LinkButtons_OpenTheirLinks()
     {
@@ -141,7 +141,7 @@ public class TitleTests : GameTest
         Assert.Contains("OpenURL: http://apps.example/Promotional/promo_android", opened);
     }
 
-    // Job 3: the sound setting.
+    // The sound setting.
     [Fact]
     public void SoundDialog_SavesOnOrOff_AndStartsOrStopsTheBgm()
     {
@@ -158,7 +158,7 @@ public class TitleTests : GameTest
         Assert.True(Start().audio.IsSound());
     }
 
-    // Job 3: the debug buttons.
+    // The debug buttons.
     [Fact]
     public void DebugButtons_AddPoints_SwitchDebugOff_AndChainTheTestDialogs()
     {
@@ -183,7 +183,7 @@ public class TitleTests : GameTest
         Assert.False(scene.dm.IsOpen());
     }
 
-    // Job 4: the back key on the title.
+    // The back key on the title.
     [Fact]
     public void BackKey_AsksToQuit_NoKeepsTheTitleWorking_YesQuits()
     {
@@ -198,7 +198,7 @@ public class TitleTests : GameTest
         Assert.True(Engine.QuitRequested);
     }
 
-    // Job 5: leaving the title and coming back.
+    // Leaving the title and coming back.
     [Fact]
     public void LeavingTheTitle_StopsItsInvokesTweensAndCharacters_AndComingBackRunsTheEnableFlowAgain()
     {
@@ -222,7 +222,7 @@ public class TitleTests : GameTest
         Assert.NotEqual(string.Empty, scene.character.GetShowText());
     }
 
-    // Job 6: the new-year gift.
+    // The new-year gift.
     [Fact]
     public void NewYearGift_GivesThreeThousandPointsAndItsDialogOnce()
     {
