@@ -6,8 +6,6 @@ using System;
 using System.Security.Cryptography;
 using System.Text;
 using static GameSaveData;
-using static NiftyNetwork;
-using NCMBException = NCMB.NCMBException;
 
 public class NiftyNetwork : SingletonCustom<NiftyNetwork>
 {
