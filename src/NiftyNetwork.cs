@@ -659,7 +659,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         stageIdList;
     private float
         accessWaitTime;
-    public bool popNaiveAd = false;
+    public bool popNativeAd = false;
     private BATTLE_RESULT battleResult = BATTLE_RESULT.DRAW;
     private List<string> battleIdList = new List<string>();
     private List<DateTime> battleTimeList = new List<DateTime>();
@@ -911,7 +911,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         }
         if (! accessDialog.IsShow())
         {
-            accessDialog.Show(! popNaiveAd);
+            accessDialog.Show(! popNativeAd);
         }
 
         StartAccess();
@@ -1085,7 +1085,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void CallTime(CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = true;
+        popNativeAd = true;
         AccessEnqueue(NETWORK_KIND.TIME);
         AccessStart();
     }
@@ -1094,7 +1094,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         int _club, int _address, int _tactics, int _achieve1, int _achieve2, int _achieveLink, int _noBattle, CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = true;
+        popNativeAd = true;
         argData.signUp.Init();
         argData.signUp.userName = _user_name;
         argData.signUp.kindPen = _kind_pen;
@@ -1116,7 +1116,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void CallLogin(CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = true;
+        popNativeAd = true;
         AccessEnqueue(NETWORK_KIND.LOGIN);
         AccessStart();
     }
@@ -1124,7 +1124,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void CallTakeOver(string _take_over_id, CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = true;
+        popNativeAd = true;
         argData.takeOver.Init();
         argData.takeOver.takeOverId = _take_over_id;
         AccessEnqueue(NETWORK_KIND.TAKE_OVER);
@@ -1134,7 +1134,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void CallUpdateUserData(bool _editableTimeFlg, CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = true;
+        popNativeAd = true;
         argData.updateUser.Init();
         argData.updateUser.editableTimeFlg = _editableTimeFlg;
         AccessEnqueue(NETWORK_KIND.UPDATE_USER_DATA);
@@ -1144,7 +1144,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void CallFindRival(CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = false;
+        popNativeAd = false;
         AccessEnqueue(NETWORK_KIND.FIND_RIVAL);
         AccessStart();
     }
@@ -1152,7 +1152,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void CallFindRivalCompetition(COMPETITION _compe, CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = true;
+        popNativeAd = true;
         argData.findRivalCompetition.Init();
         argData.findRivalCompetition.compe = _compe;
         AccessEnqueue(NETWORK_KIND.FIND_RIVAL_COMPETITION);
@@ -1162,7 +1162,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void CallBattleResult(BATTLE_RESULT _battle_result, CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = true;
+        popNativeAd = true;
         battleResult = _battle_result;
         AccessEnqueue(NETWORK_KIND.BATTLE_RESULT);
         AccessStart();
@@ -1171,7 +1171,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void CallGetProfileRanking(CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = true;
+        popNativeAd = true;
         AccessEnqueue(NETWORK_KIND.GET_PROFILE_RANKING);
         AccessStart();
     }
@@ -1179,7 +1179,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     public void CallGetDailyRanking(bool _today, CallBackData _callback)
     {
         AccessInit(_callback);
-        popNaiveAd = true;
+        popNativeAd = true;
         argData.getDailyRanking.Init();
         argData.getDailyRanking.today = _today;
         AccessEnqueue(NETWORK_KIND.GET_DAILY_RANKING);
