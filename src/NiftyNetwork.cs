@@ -1303,7 +1303,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
 
     private void SignUpAsync()
     {
-        NCMBGeoPoint geo = GetGetPoint();
+        NCMBGeoPoint geo = GetGeoPoint();
 
         NCMBObject user = new NCMBObject("UserData");
         user[FIELD_USER_NAME] = argData.signUp.userName;
@@ -2237,13 +2237,13 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
 
     private List<int> CheckAreaAddress(AREA _area)
     {
-        List<int> adressList = new List<int>();
+        List<int> addressList = new List<int>();
 
         if (_area == AREA.TOUHOKU)
         {
             for (int i = 0; i < touhoku.Length; i++)
             {
-                adressList.Add(touhoku[i]);
+                addressList.Add(touhoku[i]);
             }
         }
 
@@ -2251,7 +2251,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         {
             for (int i = 0; i < kantou.Length; i++)
             {
-                adressList.Add(kantou[i]);
+                addressList.Add(kantou[i]);
             }
         }
 
@@ -2259,7 +2259,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         {
             for (int i = 0; i < hokusinetu.Length; i++)
             {
-                adressList.Add(hokusinetu[i]);
+                addressList.Add(hokusinetu[i]);
             }
         }
 
@@ -2267,7 +2267,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         {
             for (int i = 0; i < toukai.Length; i++)
             {
-                adressList.Add(toukai[i]);
+                addressList.Add(toukai[i]);
             }
         }
 
@@ -2275,7 +2275,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         {
             for (int i = 0; i < kinki.Length; i++)
             {
-                adressList.Add(kinki[i]);
+                addressList.Add(kinki[i]);
             }
         }
 
@@ -2283,7 +2283,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         {
             for (int i = 0; i < tyugoku.Length; i++)
             {
-                adressList.Add(tyugoku[i]);
+                addressList.Add(tyugoku[i]);
             }
         }
 
@@ -2291,7 +2291,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         {
             for (int i = 0; i < sikoku.Length; i++)
             {
-                adressList.Add(sikoku[i]);
+                addressList.Add(sikoku[i]);
             }
         }
 
@@ -2299,11 +2299,11 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         {
             for (int i = 0; i < kyusyu.Length; i++)
             {
-                adressList.Add(kyusyu[i]);
+                addressList.Add(kyusyu[i]);
             }
         }
 
-        return adressList;
+        return addressList;
     }
 
     private void SearchRivalList()
@@ -2772,7 +2772,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     private void SendMyDailyRankingAsync()
     {
         string monthString = MonthToString(clock.clockTime);
-        int days = DayToString(clock.clockTime);
+        int days = GetDay(clock.clockTime);
 
         NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("DailyRanking");
         query.WhereEqualTo(FIELD_USER_ID, myData.userId);
@@ -2850,7 +2850,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     private void SendRivalDailyRankingAsync()
     {
         string monthString = MonthToString(clock.clockTime);
-        int days = DayToString(clock.clockTime);
+        int days = GetDay(clock.clockTime);
 
         NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("DailyRanking");
         query.WhereEqualTo(FIELD_USER_ID, rivalData.userId);
@@ -2927,7 +2927,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     private void GetDailyRankingAsync()
     {
         string monthString = MonthToString(clock.clockTime, argData.getDailyRanking.today);
-        int days = DayToString(clock.clockTime, argData.getDailyRanking.today);
+        int days = GetDay(clock.clockTime, argData.getDailyRanking.today);
 
         NCMBQuery<NCMBObject> query = new NCMBQuery<NCMBObject>("DailyRanking");
         query.WhereEqualTo(FIELD_MONTH, monthString);
@@ -3068,7 +3068,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         return dateTime.ToString("yyyy/MM");
     }
 
-    private int DayToString(DateTime dateTime, bool today = true)
+    private int GetDay(DateTime dateTime, bool today = true)
     {
         if (!today)
         {
@@ -3102,7 +3102,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         PlayerPrefs.Save();
     }
 
-    private NCMBGeoPoint GetGetPoint()
+    private NCMBGeoPoint GetGeoPoint()
     {
         NCMBGeoPoint geo = new NCMBGeoPoint();
         geo.Latitude = UnityEngine.Random.Range(-90f, 90f);
