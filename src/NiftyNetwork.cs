@@ -2322,9 +2322,8 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
                 }
             }
 
-            var address = UnityEngine.Random.Range(0, touhoku.Length);
-            searchList.Add(touhoku[address]
-            );
+            int rand1 = UnityEngine.Random.Range(0, touhoku.Length);
+            searchList.Add(touhoku[rand1]);
         }
 
         if (myArea == AREA.KANTOU)
