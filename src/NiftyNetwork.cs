@@ -1211,24 +1211,21 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
                     returnData.serverData.version = Convert.ToInt32(objectList[0]["android_version"]);
                     returnData.serverData.message = Convert.ToString(objectList[0]["android_message"]);
                     returnData.serverData.status =
-                        (SERVER_STATUS)Enum.ToObject(typeof(SERVER_STATUS),
-                            Convert.ToInt32(objectList[0]["android_status"]));
+                        (SERVER_STATUS)Convert.ToInt32(objectList[0]["android_status"]);
                 }
                 else if (Application.platform == RuntimePlatform.IPhonePlayer)
                 {
                     returnData.serverData.version = Convert.ToInt32(objectList[0]["iOS_version"]);
                     returnData.serverData.message = Convert.ToString(objectList[0]["iOS_message"]);
                     returnData.serverData.status =
-                        (SERVER_STATUS)Enum.ToObject(typeof(SERVER_STATUS),
-                            Convert.ToInt32(objectList[0]["iOS_status"]));
+                        (SERVER_STATUS)Convert.ToInt32(objectList[0]["iOS_status"]);
                 }
                 else
                 {
                     returnData.serverData.version = Convert.ToInt32(objectList[0]["android_version"]);
                     returnData.serverData.message = Convert.ToString(objectList[0]["android_message"]);
                     returnData.serverData.status =
-                        (SERVER_STATUS)Enum.ToObject(typeof(SERVER_STATUS),
-                            Convert.ToInt32(objectList[0]["android_status"]));
+                        (SERVER_STATUS)Convert.ToInt32(objectList[0]["android_status"]);
                 }
 
                 returnData.serverData.appNum = Convert.ToInt32(objectList[0]["appNum"]);
