@@ -1300,8 +1300,6 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
 
     private void SignUpAsync()
     {
-        NCMBGeoPoint geo = GetGeoPoint();
-
         NCMBObject user = new NCMBObject("UserData");
         user[FIELD_USER_NAME] = argData.signUp.userName;
         user[FIELD_TAKEOVER_ID] = takeoverId;
@@ -1319,14 +1317,13 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
         user[FIELD_ACHIEVE_LINK] = argData.signUp.achieveLink;
         user[FIELD_BATTLE_WIN] = 0;
         user[FIELD_BATTLE_LOSE] = 0;
-        var battleWinPercentage = new NCMBGeoPoint(0.0, 0.0);
-        user[FIELD_WIN_PERCENTAGE] = battleWinPercentage;
+        user[FIELD_WIN_PERCENTAGE] = new NCMBGeoPoint(0.0, 0.0);
         user[FIELD_BATTLE_CHALLENGED] = 0;
         user[FIELD_EDITABLE_TIME] = serverTime.AddHours(-9.0).AddDays(7.0);
         user[FIELD_LOGIN_TIME] = serverTime.AddHours(-9.0);
         user[FIELD_PLATFORM] = (int)myData.platform;
         user[FIELD_NO_BATTLE] = argData.signUp.noBattle;
-        user[FIELD_GEO_POINT] = geo;
+        user[FIELD_GEO_POINT] = GetGeoPoint();
 
         user.SaveAsync((NCMBException e) =>
         {
