@@ -802,7 +802,7 @@ public class NiftyNetwork : SingletonCustom<NiftyNetwork>
     {
         PlayerPrefs.SetInt(DEFINE_SIGN_UP, 0);
         PlayerPrefs.SetString(DEFINE_START_HEAL_TIME, new DateTime().ToString());
-        userId = GenerateId(CHALLENGED_MAX);
+        userId = GenerateId(20);
         PlayerPrefs.SetString(DEFINE_USER_ID, userId);
         PlayerPrefs.SetInt(DEFINE_SIGN_UP, 1);
         PlayerPrefs.Save();

@@ -370,7 +370,7 @@ public class OnlineTests : GameTest
 
         network.DataReset();
         string userId = network.GetUserId();
-        Assert.Equal(CHALLENGED_MAX, userId.Length);
+        Assert.Equal(20, userId.Length);
         Assert.Equal(userId, PlayerPrefs.GetString(DEFINE_USER_ID));
         Assert.Equal(RESULT.FALSE, Call(network.CallLogin).result);
 
