@@ -216,7 +216,6 @@ public class Scene_Title : MonoBehaviour
     /// </summary>
     private bool MiniGameCheckTime()
     {
-        DateTime now = DateTime.Now;
         if ((DateTime.Now - MiniGameGetSaveTime()).TotalSeconds >= Scene_MiniGame.PREF_MINIGAME_TIME_SPAN)
         {
             return true;
@@ -297,7 +296,7 @@ public class Scene_Title : MonoBehaviour
         if (ballMoveDelayTime <= 0)
         {
             ballMoveTime += Time.deltaTime;
-            if (ballMoveTime > BALL_MOVE_TIME) ballMoveTime = BALL_MOVE_TIME; ;
+            if (ballMoveTime > BALL_MOVE_TIME) ballMoveTime = BALL_MOVE_TIME;
         }
 
         textHavePoint.text = GameSaveData.GetHavePoint().ToString() + "P";
