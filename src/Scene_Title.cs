@@ -206,7 +206,7 @@ public class Scene_Title : MonoBehaviour
             schoolSeriesCheck.ColorA = 1;
 
             iTween.ScaleTo(schoolSeriesCheck.gameObject, iTween.Hash(iTween.PARAM_LIST.IS_LOCAL,true,iTween.PARAM_LIST.X,1f, iTween.PARAM_LIST.Y,1f, iTween.PARAM_LIST.TIME,1f, iTween.PARAM_LIST.DELAY,0f));
-            StartCoroutine (_LinesObjScaling (0.25f + 1f));
+            StartCoroutine (_SchoolSeriesCheckScaling (0.25f + 1f));
         }
     }
 
@@ -266,7 +266,7 @@ public class Scene_Title : MonoBehaviour
     /// Starts the endless ping-pong pulse between scale 1 and 1.1 after the given delay. The delay
     /// lets the grow-in tween finish first.
     /// </summary>
-    IEnumerator _LinesObjScaling(float _delay){
+    IEnumerator _SchoolSeriesCheckScaling(float _delay){
         yield return new WaitForSeconds (_delay);
         iTween.ScaleTo (schoolSeriesCheck.gameObject, iTween.Hash (iTween.PARAM_LIST.IS_LOCAL, true, iTween.PARAM_LIST.X, 1.1f, iTween.PARAM_LIST.Y, 1.1f, iTween.PARAM_LIST.TIME, 1f, iTween.PARAM_LIST.EASE_TYPE, iTween.EaseType.easeInOutSine, iTween.PARAM_LIST.LOOP_TYPE, iTween.LoopType.pingPong));
         yield break;
